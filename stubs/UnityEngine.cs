@@ -100,6 +100,7 @@ namespace UnityEngine
                 foreach (var behaviour in Live.ToArray()) if (behaviour.isActiveAndEnabled) behaviour.Call(method);
         }
     }
+
     public enum RenderMode { ScreenSpaceOverlay }
     public class Camera { public static Camera? main; }
 
@@ -109,6 +110,7 @@ namespace UnityEngine
         public Camera? worldCamera;
         public Canvas rootCanvas => transform.parent?.InParents<Canvas>()?.rootCanvas ?? this;
     }
+
     public static class RectTransformUtility
     {
         public static Vector2 WorldToScreenPoint(Camera? camera, Vector3 point) => new(point.x, point.y);
@@ -120,21 +122,25 @@ namespace UnityEngine
             return true;
         }
     }
+
     public record struct Vector2(float x, float y);
     public record struct Vector3(float x, float y, float z) { public static Vector3 one => new(1f, 1f, 1f); }
 
     // Only the identity rotation exists here, so a Matrix4x4 scales and translates.
     public struct Quaternion { public static Quaternion identity => default; }
+
     public record struct Matrix4x4(Vector3 position, Vector3 scale)
     {
         public static Matrix4x4 TRS(Vector3 position, Quaternion rotation, Vector3 scale) => new(position, scale);
         public Vector3 MultiplyPoint3x4(Vector3 p) => new(position.x + scale.x * p.x, position.y + scale.y * p.y, position.z + scale.z * p.z);
     }
+
     public record struct Rect(float x, float y, float width, float height)
     {
         public Vector2 center => new(x + width / 2f, y + height / 2f);
         public float yMax => y + height;
     }
+
     public record struct Color(float r, float g, float b, float a) { public static Color white => new(1f, 1f, 1f, 1f); }
     public static class Screen { public static int height = 1080; }
     public static class Time { public static int frameCount; public static float timeScale = 1f; }
