@@ -1,7 +1,6 @@
 using BepInEx;
 using BepInEx.Configuration;
 using HarmonyLib;
-using LabelText = MycopunkHealthRegenTimer.MenuText;
 using System.Reflection;
 using MycopunkShared;
 using Pigeon.Movement;
@@ -48,7 +47,7 @@ public sealed class Plugin : BaseUnityPlugin
     {
         _instance = this;
         _enabled = Config.Bind("General", "Enabled", true,
-            new ConfigDescription("Show the time until health regeneration begins above your health bar.", null, LabelText.Label("regen.enabled")));
+            new ConfigDescription("Show the time until health regeneration begins above your health bar.", null, MenuText.Label("regen.enabled")));
         _harmony = new Harmony(Guid);
         ModsMenu.Install(_harmony, this);
         try
